@@ -116,9 +116,9 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 		
 		public override void SetColumn(XmlNode root, string attribute, string value)
 		{
-			// EvaluatedPhrase is derived from Phrase for display only, so an edit to it must never
-			// be written back to the node.
-			if (attribute == "EvaluatedPhrase") return; // this attribute is just display
+			// EvaluatedPhrase and EvaluatedIndexTerm are derived for display only, so an edit to them
+			// must never be written back to the node.
+			if (attribute == "EvaluatedPhrase" || attribute == "EvaluatedIndexTerm") return; // these attributes are just display
 			base.SetColumn(root, attribute, value);
 		}
 
@@ -291,11 +291,11 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 			// becomes non-zero.
 			int severeErrorCount = 0;
 			
-			// Returning early leaves SevereErrorCount and WarningCount from the last run that
-			// found a problem, so they are not reset to zero here.
 			if (duplicateTermCount == 0 && severeErrorCount == 0)
 			{
 				// ho no errors.
+				this.SevereErrorCount = this.WarningCount = 0;
+				this.CurrentWarning = this.CurrentLongWarning = "";
 				return;
 			}
 
