@@ -31,13 +31,13 @@ namespace TELTATRO.CoreKit
 	{
 	}
 
+	/// <summary>
+	/// A resource's address; the host's resources are not here.
+	/// </summary>
 	public class Url
 	{
-		public readonly string Text;
-
 		public Url(string text)
 		{
-			Text = text;
 		}
 	}
 }
