@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using TELTATRO.CoreKit;
@@ -105,8 +106,7 @@ namespace TELTATRO.AppKit
 
 		private List<Control> SyncControls()
 		{
-			List<Control> controls = new List<Control>(Node == null ? new Control[0] : AllControls(this));
-			return controls.FindAll(c => c.Name.StartsWith(SyncPrefix));
+			return Node == null ? new List<Control>() : AllControls(this).Where(c => c.Name.StartsWith(SyncPrefix)).ToList();
 		}
 
 		private static IEnumerable<Control> AllControls(Control parent)
