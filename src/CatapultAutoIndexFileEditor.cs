@@ -239,15 +239,8 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 		/// </summary>
 		private void EvaluatedPhrase(DataGridViewRow row = null)
 		{
-			string phraseAttr = "Phrase";
-			string evaluatedPhraseAttr = "EvaluatedPhrase";
-
-			EvaluatePhrase1(row, phraseAttr, evaluatedPhraseAttr);
-			
-			string indexTermAttr = "IndexTerm";
-			string evaluatedIndexTermAttr = "EvaluatedIndexTerm";
-
-			EvaluatePhrase1(row, indexTermAttr, evaluatedIndexTermAttr);
+			EvaluatePhrase1(row, "Phrase", "EvaluatedPhrase");
+			EvaluatePhrase1(row, "IndexTerm", "EvaluatedIndexTerm");
 		}
 
 		protected override void OnOpened()
