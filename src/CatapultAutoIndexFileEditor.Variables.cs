@@ -20,7 +20,7 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 		/// Project, in the evaluatedAttribute cell of row, or of every row when row is null. The
 		/// cells are written with operations disabled, so the file never gains the attribute.
 		/// </summary>
-		private void EvaluatePhrase1(DataGridViewRow row, string attribute, string evaluatedAttribute)
+		private void EvaluateColumn(DataGridViewRow row, string attribute, string evaluatedAttribute)
 		{
 			if (mEvaluating) return;
 			mEvaluating = true;

@@ -230,17 +230,17 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 		
 		public void GridView_CellValueChanged(object sender, DataGridViewCellEventArgs e)
 		{
-			EvaluatedPhrase(null);
+			EvaluateVariables(null);
 		}
 		
 		/// <summary>
 		/// Fills the evaluated columns for both Phrase and IndexTerm; a null row covers all rows, a
 		/// given row covers just that one.
 		/// </summary>
-		private void EvaluatedPhrase(DataGridViewRow row = null)
+		private void EvaluateVariables(DataGridViewRow row = null)
 		{
-			EvaluatePhrase1(row, "Phrase", "EvaluatedPhrase");
-			EvaluatePhrase1(row, "IndexTerm", "EvaluatedIndexTerm");
+			EvaluateColumn(row, "Phrase", "EvaluatedPhrase");
+			EvaluateColumn(row, "IndexTerm", "EvaluatedIndexTerm");
 		}
 
 		protected override void OnOpened()
@@ -264,7 +264,7 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 			// Evaluate phrase at startup
 			foreach (DataGridViewRow row in GridView.Rows)
 			{
-				EvaluatedPhrase(row);
+				EvaluateVariables(row);
 			}
 			
 			GridView.DisableOperations--;
