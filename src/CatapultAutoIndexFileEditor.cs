@@ -248,7 +248,7 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 			// The project is found only once; reopening keeps the first project found.
 			if (mProject == null && RootEditor.GetCurrentProject() is CatapultProject) 
 			{
-				mProject = RootEditor.GetCurrentProject() as CatapultProject;;
+				mProject = RootEditor.GetCurrentProject() as CatapultProject;
 			}
 			// The file model has to be bound to the project and document before base.OnOpened, so
 			// that any warning computed while opening sees the data.
@@ -286,7 +286,7 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 			
 			if (duplicateTermCount == 0 && severeErrorCount == 0)
 			{
-				// ho no errors.
+				// no errors.
 				this.SevereErrorCount = this.WarningCount = 0;
 				this.CurrentWarning = this.CurrentLongWarning = "";
 				return;
