@@ -41,9 +41,9 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 			mInsertVariableButton.ImageIndex = 0;
 			SetToolTip(mInsertVariableButton, LocalizedStrings.Get(17, "Select Variable"));
 
-			mInsertVariableButton1.ImageList = ExternalImageManager.Shared.GetImageList(new Url("resources:Images/Commands/TextInsertVariableCommand.Image.bmp"));
-			mInsertVariableButton1.ImageIndex = 0;
-			SetToolTip(mInsertVariableButton1, LocalizedStrings.Get(18, "Select Variable"));
+			mInsertIndexTermVariableButton.ImageList = ExternalImageManager.Shared.GetImageList(new Url("resources:Images/Commands/TextInsertVariableCommand.Image.bmp"));
+			mInsertIndexTermVariableButton.ImageIndex = 0;
+			SetToolTip(mInsertIndexTermVariableButton, LocalizedStrings.Get(18, "Select Variable"));
 		}
 		
 		public override void InitLocalizedStrings ()
@@ -91,7 +91,7 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 			InsertVariable(sync_attribute_Phrase);
 		}
 
-		private void mInsertVariableButton1_Click(object sender, EventArgs e)
+		private void mInsertIndexTermVariableButton_Click(object sender, EventArgs e)
 		{
 			InsertVariable(sync_attribute_IndexTerm);
 		}
@@ -155,7 +155,7 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 			sync_attribute_Phrase = new System.Windows.Forms.TextBox();
 			mInsertVariableButton = new System.Windows.Forms.Button();
 			group12 = new System.Windows.Forms.GroupBox();
-			mInsertVariableButton1 = new System.Windows.Forms.Button();
+			mInsertIndexTermVariableButton = new System.Windows.Forms.Button();
 			label1 = new System.Windows.Forms.Label();
 			sync_attribute_IndexTerm = new System.Windows.Forms.TextBox();
 			mOK = new System.Windows.Forms.Button();
@@ -210,7 +210,7 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 			// group12
 			// 
 			group12.Anchor = (System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right));
-			group12.Controls.Add(mInsertVariableButton1);
+			group12.Controls.Add(mInsertIndexTermVariableButton);
 			group12.Controls.Add(label1);
 			group12.Controls.Add(sync_attribute_IndexTerm);
 			group12.Location = new System.Drawing.Point(13, 196);
@@ -220,14 +220,14 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 			group12.TabStop = false;
 			group12.Text = "Index Term";
 			// 
-			// mInsertVariableButton1
+			// mInsertIndexTermVariableButton
 			// 
-			mInsertVariableButton1.Anchor = (System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right));
-			mInsertVariableButton1.Location = new System.Drawing.Point(409, 43);
-			mInsertVariableButton1.Name = "mInsertVariableButton1";
-			mInsertVariableButton1.Size = new System.Drawing.Size(30, 24);
-			mInsertVariableButton1.TabIndex = 18;
-			mInsertVariableButton1.Click += new System.EventHandler(mInsertVariableButton1_Click);
+			mInsertIndexTermVariableButton.Anchor = (System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right));
+			mInsertIndexTermVariableButton.Location = new System.Drawing.Point(409, 43);
+			mInsertIndexTermVariableButton.Name = "mInsertIndexTermVariableButton";
+			mInsertIndexTermVariableButton.Size = new System.Drawing.Size(30, 24);
+			mInsertIndexTermVariableButton.TabIndex = 18;
+			mInsertIndexTermVariableButton.Click += new System.EventHandler(mInsertIndexTermVariableButton_Click);
 			// 
 			// label1
 			// 
@@ -305,7 +305,7 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 		private System.Windows.Forms.TextBox sync_attribute_IndexTerm;
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.Button mInsertVariableButton;
-		private System.Windows.Forms.Button mInsertVariableButton1;
+		private System.Windows.Forms.Button mInsertIndexTermVariableButton;
 		private System.Windows.Forms.CheckBox sync_attribute_IgnoreCase;
 		private System.Windows.Forms.Button mOK;
 		private System.Windows.Forms.Button mCancel;

@@ -217,7 +217,7 @@ namespace Tests
 					selectedAtOpen = v.Controls.OfType<ListBox>().Single().SelectedItem;
 					v.AcceptButton.PerformClick();
 				});
-				((Button)Find(d, "mInsertVariableButton1")).PerformClick();
+				((Button)Find(d, "mInsertIndexTermVariableButton")).PerformClick();
 				Assert.Equal("$(Version)", term.Text);
 				Assert.True(term.Focused);
 				d.AcceptButton.PerformClick();
