@@ -49,7 +49,7 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 		public override void InitLocalizedStrings ()
 		{
 			base.InitLocalizedStrings ();
-			group12.Text = LocalizedStrings.Get(2, "Index Term");
+			mIndexTermGroupBox.Text = LocalizedStrings.Get(2, "Index Term");
 			label1.Text = LocalizedStrings.Get(3, "Use colons (:) to separate levels.");
 			groupBox1.Text = LocalizedStrings.Get(1, "Phrase");
 			this.Text = LocalizedStrings.Get(4, "Auto-index");
@@ -154,14 +154,14 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 			sync_attribute_IgnoreCase = new System.Windows.Forms.CheckBox();
 			sync_attribute_Phrase = new System.Windows.Forms.TextBox();
 			mInsertVariableButton = new System.Windows.Forms.Button();
-			group12 = new System.Windows.Forms.GroupBox();
+			mIndexTermGroupBox = new System.Windows.Forms.GroupBox();
 			mInsertIndexTermVariableButton = new System.Windows.Forms.Button();
 			label1 = new System.Windows.Forms.Label();
 			sync_attribute_IndexTerm = new System.Windows.Forms.TextBox();
 			mOK = new System.Windows.Forms.Button();
 			mCancel = new System.Windows.Forms.Button();
 			groupBox1.SuspendLayout();
-			group12.SuspendLayout();
+			mIndexTermGroupBox.SuspendLayout();
 			SuspendLayout();
 			// 
 			// groupBox1
@@ -207,18 +207,18 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 			mInsertVariableButton.TabIndex = 17;
 			mInsertVariableButton.Click += new System.EventHandler(mInsertVariableButton_Click);
 			// 
-			// group12
+			// mIndexTermGroupBox
 			// 
-			group12.Anchor = (System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right));
-			group12.Controls.Add(mInsertIndexTermVariableButton);
-			group12.Controls.Add(label1);
-			group12.Controls.Add(sync_attribute_IndexTerm);
-			group12.Location = new System.Drawing.Point(13, 196);
-			group12.Name = "group12";
-			group12.Size = new System.Drawing.Size(460, 151);
-			group12.TabIndex = 3;
-			group12.TabStop = false;
-			group12.Text = "Index Term";
+			mIndexTermGroupBox.Anchor = (System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right));
+			mIndexTermGroupBox.Controls.Add(mInsertIndexTermVariableButton);
+			mIndexTermGroupBox.Controls.Add(label1);
+			mIndexTermGroupBox.Controls.Add(sync_attribute_IndexTerm);
+			mIndexTermGroupBox.Location = new System.Drawing.Point(13, 196);
+			mIndexTermGroupBox.Name = "mIndexTermGroupBox";
+			mIndexTermGroupBox.Size = new System.Drawing.Size(460, 151);
+			mIndexTermGroupBox.TabIndex = 3;
+			mIndexTermGroupBox.TabStop = false;
+			mIndexTermGroupBox.Text = "Index Term";
 			// 
 			// mInsertIndexTermVariableButton
 			// 
@@ -277,7 +277,7 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 			CancelButton = mCancel;
 			ClientSize = new System.Drawing.Size(485, 387);
 			Controls.Add(mOK);
-			Controls.Add(group12);
+			Controls.Add(mIndexTermGroupBox);
 			Controls.Add(mCancel);
 			Controls.Add(groupBox1);
 			MaximizeBox = false;
@@ -291,8 +291,8 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 			TopMost = true;
 			groupBox1.ResumeLayout(false);
 			groupBox1.PerformLayout();
-			group12.ResumeLayout(false);
-			group12.PerformLayout();
+			mIndexTermGroupBox.ResumeLayout(false);
+			mIndexTermGroupBox.PerformLayout();
 			ResumeLayout(false);
 
 		}
@@ -301,7 +301,7 @@ namespace TELTATRO.CatapultAutoIndexFileEditorKit
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.GroupBox groupBox1;
 		private System.Windows.Forms.TextBox sync_attribute_Phrase;
-		private System.Windows.Forms.GroupBox group12;
+		private System.Windows.Forms.GroupBox mIndexTermGroupBox;
 		private System.Windows.Forms.TextBox sync_attribute_IndexTerm;
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.Button mInsertVariableButton;
